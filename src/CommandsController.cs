@@ -70,6 +70,14 @@ public class CommandsController : MonoBehaviour
     }
 
     /// <summary>
+    /// The overload without a code uses reason 0.
+    /// </summary>
+    public void SetButtonInteractable(string commandName, bool interactable)
+    {
+        SetButtonInteractable(commandName, interactable, 0);
+    }
+
+    /// <summary>
     /// The code only picks the greyed-out reason text; enabling clears the reason.
     /// </summary>
     public void SetButtonInteractable(string commandName, bool interactable, int code)

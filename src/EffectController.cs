@@ -59,15 +59,17 @@ public class EffectController : MonoBehaviour {
     type = GetEffectType(currentEffect);
 
     currentSpeed = Time.timeScale;
-    TimeController.instance.SetSpeed(0);
-    CharacterAnimationController.instance.DisableAllAnimator();
     // Excrete plays on the patient in the world, so the overlay is not shown for it.
     if(currentEffect != EffectType.Excrete) { 
       overlay.SetActive(true);
     }
     CameraController.instance.InhibitCameraMove(true);
     UICommands.instance.HidePanel();
+    // Hiding the log calls PauseMenu.Resume, which restores the old timeScale and animators; the
+    // freeze below must come after it.
     LogController.instance.Hide();
+    TimeController.instance.SetSpeed(0);
+    CharacterAnimationController.instance.DisableAllAnimator();
     AudioManager.instance.PauseCPRClip();
 
     if (type != "worldspace") {

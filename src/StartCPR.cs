@@ -19,7 +19,7 @@ public class StartCPR : BaseCommand
         
         GameStates curState = CurrentLevelController.CurrentGameState;
 
-        if (curState == GameStates.BLSPatient && !gotStar)
+        if (curState == GameStates.ArrestStart && !gotStar)
         {
             Patient.instance.ChangeStar(1);
             gotStar = true;

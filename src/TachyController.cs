@@ -199,7 +199,7 @@ public class TachyController : MonoBehaviour
         UIModalEvaluation.instance.Show(true);
 
         // Physician is available to give cardio workup
-        ((Button)UICommands.instance.toggleButtons[2]).interactable = true;
+        UICommands.instance.toggleButtons[2].interactable = true;
         UICommands.instance.ShowMedNoti(true);
 
         yield return new WaitForSeconds(1f);

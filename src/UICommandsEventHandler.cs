@@ -712,7 +712,7 @@ public class UICommandsEventHandler : MonoBehaviour
         return (Patient.instance.RespirationMode == Respiration.ETT || Patient.instance.RespirationMode == Respiration.LMA);
     }
 
-    public void RemoveAdvAirway(string continueMethod)
+    public void RemoveAdvAirway(string continueMethod = "")
     {
         // Saved before the mode is cleared, so removeAirwayDmg can still tell whether a tube was
         // pulled when it runs RemoveAirwayTime seconds later.

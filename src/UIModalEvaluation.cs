@@ -53,7 +53,7 @@ public class UIModalEvaluation : MonoBehaviour
         }
     }
 
-    public void Show(bool timeStop)
+    public void Show(bool timeStop = true)
     {
         // Physician mode hides the diagnosis name and treatment icons but still shows the
         // description.
