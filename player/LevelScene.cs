@@ -150,8 +150,8 @@ public static partial class Scenes
         Transform scroll = Obj("Scroll View", Obj("Panel", log.panel.transform).transform).transform;
         scroll.gameObject.AddComponent<ScrollRect>();
         log.content = Obj("LogContent", scroll);
-        Button("LogButton", log.transform, "Log", log, "Show");
-        Button("LogClose", log.panel.transform, "Close", log, "Hide");
+        Button("LogButton", log.transform, "Log", log, "Show").onClick.AddPersistentListener(log, "PlaySound");
+        Button("LogClose", log.panel.transform, "Close", log, "Hide").onClick.AddPersistentListener(log, "PlaySound");
 
         var status = Add<UIStatus>("Status", canvas);
         status.progressSlider = Add<Slider>("ProgressBar", status.transform);
@@ -169,7 +169,7 @@ public static partial class Scenes
         card.description = Label("DescriptionText", card.modal.transform);
         card.TxIcons = Tmp("TreatmentIcons", card.modal.transform);
         card.ekgAnim = Animated("ECG", card.modal.transform);
-        Button("CardClose", card.modal.transform, "Close", card, "Hide");
+        Button("CardClose", card.modal.transform, "Close", card, "Hide").onClick.AddPersistentListener(card, "PlaySound");
 
         var flow = Add<UIGameFlow>("GameFlow", canvas);
         Transform f = flow.transform;
@@ -193,8 +193,8 @@ public static partial class Scenes
         pause.description = Label("PauseDescription", pause.panel.transform);
         pause.TxIcons = Tmp("PauseTreatmentIcons", pause.panel.transform);
         pause.ekgAnim = Animated("PauseECG", pause.panel.transform);
-        Button("PauseButton", pause.transform, "Pause", pause, "PauseBtnClicked");
-        Button("ResumeButton", pause.panel.transform, "Resume", pause, "ResumeBtnClicked");
+        Button("PauseButton", pause.transform, "Pause", pause, "PauseBtnClicked").onClick.AddPersistentListener(pause, "PlaySound");
+        Button("ResumeButton", pause.panel.transform, "Resume", pause, "ResumeBtnClicked").onClick.AddPersistentListener(pause, "PlaySound");
         Button("RestartButton", pause.panel.transform, "Restart", pause, "RestartLevel");
         Button("MenuButton", pause.panel.transform, "Main menu", pause, "GoMainMenu");
         Button("NextDayButton", pause.panel.transform, "Next day", pause, "GoNextLevel");
@@ -205,7 +205,7 @@ public static partial class Scenes
         Button("LoseRestart", flow.losePanel.transform, "Try again", pause, "RestartLevel");
         Button("LoseMenu", flow.losePanel.transform, "Main menu", pause, "GoMainMenu");
         OptionsController options = Options(pause.panel.transform, "Hide");
-        Button("OptionsButton", pause.panel.transform, "Options", options, "Show");
+        Button("OptionsButton", pause.panel.transform, "Options", options, "Show").onClick.AddPersistentListener(options, "PlaySound");
 
         var commands = Add<UICommands>("CommandMenu", canvas);
         commands.gameObject.AddComponent<CanvasGroup>();

@@ -67,7 +67,7 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { LinuxPlayer, WindowsPlayer, OSXPlayer, IPhonePlayer, Android }
+    public enum RuntimePlatform { LinuxPlayer, IPhonePlayer }
 
     public static class Application
     {
@@ -86,10 +86,9 @@ namespace UnityEngine
     {
         public static void Log(object message) => Engine.Write(message?.ToString());
         public static void LogWarning(object message) => Engine.Write("Warning: " + message);
-        public static void LogError(object message) => Engine.Write("Error: " + message);
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Ended }
 
     public struct Touch
     {

@@ -14,7 +14,6 @@ namespace DG.Tweening
         internal Graphic target;
         internal float from, to, duration, elapsed;
         internal TweenCallback onComplete;
-        internal bool done;
     }
 
     public static class TweenSettingsExtensions

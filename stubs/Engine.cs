@@ -147,12 +147,15 @@ namespace UnityEngine
             go.components.Add(c);
             if (go.asset) return c;
             components.Add(c);
-            if (c is MonoBehaviour mb)
-            {
-                if (pendingAwake != null) pendingAwake.Add(mb);
-                else if (go.activeInHierarchy) Awake(mb);
-            }
+            if (c is MonoBehaviour mb) Wake(mb);
             return c;
+        }
+
+        /// <summary>Awake now on an active object, or after the scene being built is complete.</summary>
+        static void Wake(MonoBehaviour mb)
+        {
+            if (pendingAwake != null) pendingAwake.Add(mb);
+            else if (mb.gameObject.activeInHierarchy) Awake(mb);
         }
 
         static void Awake(MonoBehaviour mb)
@@ -183,10 +186,10 @@ namespace UnityEngine
         {
             if (go.active == value) return;
             bool wasActive = go.activeInHierarchy;
-            if (!value) ForHierarchy(go, OnDisable, wasActive);
+            if (!value && wasActive) ForHierarchy(go, OnDisable);
             go.active = value;
             if (value && go.activeInHierarchy && pendingAwake == null && !go.asset)
-                ForHierarchy(go, mb => Awake(mb), true);
+                ForHierarchy(go, mb => Awake(mb));
         }
 
         internal static void EnabledChanged(Behaviour b)
@@ -201,13 +204,13 @@ namespace UnityEngine
             StopCoroutines(mb, null);
         }
 
-        static void ForHierarchy(GameObject go, Action<MonoBehaviour> action, bool onlyIfActive)
+        /// <summary>The action on every script of the object and of its active children.</summary>
+        static void ForHierarchy(GameObject go, Action<MonoBehaviour> action)
         {
-            if (!onlyIfActive) return;
             foreach (Component c in go.components.ToList())
                 if (c is MonoBehaviour mb && !mb.destroyed) action(mb);
             foreach (Transform child in go.transform.children.ToList())
-                if (!child.destroyed && child.gameObject.active) ForHierarchy(child.gameObject, action, true);
+                if (!child.destroyed && child.gameObject.active) ForHierarchy(child.gameObject, action);
         }
 
         internal static void Destroy(Object obj)
@@ -222,7 +225,7 @@ namespace UnityEngine
             if (obj.destroyed) return;
             if (obj is GameObject go)
             {
-                if (go.activeInHierarchy) ForHierarchy(go, OnDisable, true);
+                if (go.activeInHierarchy) ForHierarchy(go, OnDisable);
                 foreach (Transform child in go.transform.children.ToList()) DestroyNow(child.gameObject);
                 foreach (Component c in go.components.ToList()) Gone(c);
                 go.destroyed = true;
@@ -301,12 +304,11 @@ namespace UnityEngine
         {
             GameObject source = original is Component oc ? oc.gameObject : original as GameObject;
             var map = new Dictionary<Object, Object>();
-            GameObject copy = CloneTree(source, map);
+            CloneTree(source, map);
             foreach (var pair in map.ToList())
                 if (pair.Key is Component from && !(from is Transform)) CopyFields(from, (Component)pair.Value, map);
-            foreach (var pair in map)
-                if (pair.Value is MonoBehaviour mb && mb.gameObject.activeInHierarchy && pendingAwake == null) Awake(mb);
-                else if (pair.Value is MonoBehaviour later && pendingAwake != null) pendingAwake.Add(later);
+            foreach (Object clone in map.Values)
+                if (clone is MonoBehaviour mb) Wake(mb);
             return (T)map[original];
         }
 
@@ -373,7 +375,7 @@ namespace UnityEngine
         }
 
         /// <summary>Runs a script callback; an exception is logged and the frame goes on.</summary>
-        public static void Guard(Action action)
+        internal static void Guard(Action action)
         {
             try { action(); }
             catch (Exception e)

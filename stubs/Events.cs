@@ -1,14 +1,12 @@
-// Stand-in for UnityEngine.Events: UnityEvent with runtime listeners and persistent (scene-wired)
-// calls. A persistent call names a target object and method, and follows the target when the
-// object is cloned by Instantiate.
+// Stand-in for UnityEngine.Events: UnityEvent with persistent (scene-wired) calls. A persistent
+// call names a target object and method, and follows the target when the object is cloned by
+// Instantiate.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     public abstract class UnityEventBase
@@ -54,23 +52,12 @@ namespace UnityEngine.Events
 
     public class UnityEvent : UnityEventBase
     {
-        readonly List<UnityAction> listeners = new List<UnityAction>();
-        public void AddListener(UnityAction call) => listeners.Add(call);
-        public void Invoke()
-        {
-            InvokePersistent();
-            foreach (UnityAction call in listeners.ToList()) Engine.Guard(() => call());
-        }
+        public void Invoke() => InvokePersistent();
     }
 
+    /// <summary>The persistent calls take their fixed arguments, not the event's value.</summary>
     public class UnityEvent<T0> : UnityEventBase
     {
-        readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-        public void Invoke(T0 arg0)
-        {
-            InvokePersistent();
-            foreach (UnityAction<T0> call in listeners.ToList()) Engine.Guard(() => call(arg0));
-        }
+        public void Invoke(T0 arg0) => InvokePersistent();
     }
 }

@@ -8,7 +8,6 @@ namespace UnityEngine
     {
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
-        public static Vector2 zero => new Vector2(0, 0);
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
@@ -157,7 +156,6 @@ namespace UnityEngine
     public static class Mathf
     {
         public static int FloorToInt(float f) => (int)Math.Floor(f);
-        public static float Abs(float f) => Math.Abs(f);
         public static int Abs(int i) => Math.Abs(i);
         public static float Clamp01(float f) => f < 0 ? 0 : f > 1 ? 1 : f;
         public static bool Approximately(float a, float b) => Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), 1e-45f * 8);
@@ -170,6 +168,5 @@ namespace UnityEngine
         public static void InitState(int seed) { rng = new System.Random(seed); }
         public static float value => (float)rng.NextDouble();
         public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
-        public static int Range(int min, int max) => rng.Next(min, max);
     }
 }

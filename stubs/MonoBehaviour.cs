@@ -73,7 +73,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; internal set; }
         public static float time => (float)scaledTime;
         public static float timeSinceLevelLoad => (float)levelTime;
-        public static float realtimeSinceStartup => (float)realTime;
         public static int frameCount { get; internal set; }
     }
 

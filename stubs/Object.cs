@@ -58,7 +58,6 @@ namespace UnityEngine
         public void SetActive(bool value) => Engine.SetActive(this, value);
 
         public T GetComponent<T>() => (T)(object)components.FirstOrDefault(c => c is T && !c.destroyed);
-        public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
         public T GetComponentInParent<T>()
         {
             for (Transform t = transform; t != null; t = t.parent)

@@ -12,7 +12,7 @@ namespace UnityEngine
     {
         static Dictionary<string, int> values;
 
-        public static string FilePath =>
+        static string FilePath =>
             Environment.GetEnvironmentVariable("PLAYER_PREFS_PATH") is string path && path.Length > 0
                 ? path
                 : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "resuscitation-training", "playerprefs.txt");

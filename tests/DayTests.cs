@@ -56,6 +56,41 @@ public class DayTests
         Epi();
     }
 
+    /// <summary>A wrong command, answered by the line the team says to it.</summary>
+    static void Wrong(string command, string reply)
+    {
+        if (command == null) return;
+        Give(command);
+        UntilShown("TextContent: " + reply);
+    }
+
+    /// <summary>The unstable bradycardia of days 3 and 6: oxygen, IV, then atropine and pacing.</summary>
+    static void UnstableBradycardia(string wrong = null, string reply = null)
+    {
+        Give("O2can");
+        Iv();
+        State(GameStates.BradyUnstable);
+        Wrong(wrong, reply);
+        Give("Atropine");
+        Until(() => BradyController.instance.AtropineCount == 1);
+        Give("Pacing");
+        Until(() => Patient.instance.IsOnPacing);
+    }
+
+    /// <summary>The wide tachycardia of days 5 and 7: oxygen, IV, amiodarone infusion, two cardioversions.</summary>
+    static void WideTachycardia(string wrong = null, string reply = null)
+    {
+        Give("O2can");
+        State(GameStates.TachhyWide);
+        Wrong(wrong, reply);
+        Iv();
+        Give("AmioInf");
+        State(GameStates.TachyUnstable);
+        Give("CardioVerse");
+        Until(() => TachyController.instance.CardiovertCount == 1);
+        Give("CardioVerse");
+    }
+
     [Fact]
     public void Day1WinsWithTwoShocksEpiAndAmio()
     {
@@ -116,15 +151,7 @@ public class DayTests
     public void Day3WinsWithOxygenIvAtropineAndPacingAndTheTileShowsItsStars()
     {
         Fresh("Level03");
-        Give("O2can");
-        Iv();
-        State(GameStates.BradyUnstable);
-        Give("MaskBag");
-        UntilShown("TextContent: Doctor! He’s still breathing by himself.");
-        Give("Atropine");
-        Until(() => BradyController.instance.AtropineCount == 1);
-        Give("Pacing");
-        Until(() => Patient.instance.IsOnPacing);
+        UnstableBradycardia("MaskBag", "Doctor! He’s still breathing by himself.");
         Won(3, 3);
         Restart("StageSelect");
         Assert.True(Find("Day3Star3").activeSelf);
@@ -151,16 +178,7 @@ public class DayTests
     public void Day5WinsWithAmioInfusionAndTwoCardioversions()
     {
         Fresh("Level05");
-        Give("O2can");
-        State(GameStates.TachhyWide);
-        Give("ETT");
-        UntilShown("TextContent: Hey! I still can breathe.");
-        Iv();
-        Give("AmioInf");
-        State(GameStates.TachyUnstable);
-        Give("CardioVerse");
-        Until(() => TachyController.instance.CardiovertCount == 1);
-        Give("CardioVerse");
+        WideTachycardia("ETT", "Hey! I still can breathe.");
         Won(5, 3);
     }
 
@@ -168,14 +186,8 @@ public class DayTests
     public void Day6TurnsFromBradycardiaIntoAsystoleAndWins()
     {
         Fresh("Level06");
-        Give("O2can");
-        Iv();
-        State(GameStates.BradyUnstable);
-        Give("StartCPR");
-        UntilShown("TextContent: What the--stop pushing on my chest!!!");
-        Give("Atropine");
-        Until(() => BradyController.instance.AtropineCount == 1);
-        Give("Pacing");
+        Wrong("Vagal", "It didn't help at all.");
+        UnstableBradycardia();
         State(GameStates.ArrestCycle);
         Assert.Equal("Asystole", CurrentLevelController.currentDx.fullName);
         Cpr();
@@ -194,14 +206,7 @@ public class DayTests
     public void Day7TurnsFromTachycardiaIntoPulselessVtAndWinsWithAnLma()
     {
         Fresh("Level07");
-        Give("O2can");
-        State(GameStates.TachhyWide);
-        Iv();
-        Give("AmioInf");
-        State(GameStates.TachyUnstable);
-        Give("CardioVerse");
-        Until(() => TachyController.instance.CardiovertCount == 1);
-        Give("CardioVerse");
+        WideTachycardia();
         State(GameStates.ArrestCycle);
         Assert.Equal("Pulseless Ventricular Tachycardia", CurrentLevelController.currentDx.fullName);
         Shock();
@@ -379,12 +384,7 @@ public class DayTests
     public void ShockInANonShockableRhythmHurtsAndCostsTheCleanCycle()
     {
         Fresh("Level06");
-        Give("O2can");
-        Iv();
-        State(GameStates.BradyUnstable);
-        Give("Atropine");
-        Until(() => BradyController.instance.AtropineCount == 1);
-        Give("Pacing");
+        UnstableBradycardia();
         State(GameStates.ArrestCycle);
         Give("Defib");
         UntilShown("TextContent: Doctor! Are we following the guidelines?");
@@ -402,14 +402,7 @@ public class DayTests
     public void EttOnDay7FailsAndTheTeamSwitchesToBagMask()
     {
         Fresh("Level07");
-        Give("O2can");
-        State(GameStates.TachhyWide);
-        Iv();
-        Give("AmioInf");
-        State(GameStates.TachyUnstable);
-        Give("CardioVerse");
-        Until(() => TachyController.instance.CardiovertCount == 1);
-        Give("CardioVerse");
+        WideTachycardia();
         State(GameStates.ArrestCycle);
         Shock();
         Cpr();
