@@ -56,6 +56,25 @@ public class DayTests
         Epi();
     }
 
+    /// <summary>The second cycle of a shockable arrest: shock, CPR and the first amiodarone.</summary>
+    static void SecondShockableCycle()
+    {
+        Cycle(2);
+        Shock();
+        Cpr();
+        Amio();
+    }
+
+    /// <summary>The third cycle of days 2 and 7: the third shock, second epinephrine and second amiodarone.</summary>
+    static void ThirdShockableCycle()
+    {
+        Cycle(3);
+        Shock();
+        Cpr();
+        Epi();
+        Amio();
+    }
+
     /// <summary>A wrong command, answered by the line the team says to it.</summary>
     static void Wrong(string command, string reply)
     {
@@ -97,10 +116,7 @@ public class DayTests
         Fresh("Level01");
         Give("StartCPR");
         FirstShockableCycle();
-        Cycle(2);
-        Shock();
-        Cpr();
-        Amio();
+        SecondShockableCycle();
         Give("BetaBlocker");
         UntilShown("ToastText: Beta-Blocker has been drawn out.");
         Until(() => CurrentLevelController.CurrentGameState == GameStates.ArrestROSC);
@@ -115,15 +131,8 @@ public class DayTests
         Fresh("Level02");
         Give("StartCPR");
         FirstShockableCycle();
-        Cycle(2);
-        Shock();
-        Cpr();
-        Amio();
-        Cycle(3);
-        Shock();
-        Cpr();
-        Epi();
-        Amio();
+        SecondShockableCycle();
+        ThirdShockableCycle();
         Cycle(4);
         Assert.Equal("Pulseless Electrical Activity", CurrentLevelController.currentDx.fullName);
         Cpr();
@@ -213,16 +222,9 @@ public class DayTests
         Cpr();
         Give("MaskBag");
         Epi();
-        Cycle(2);
-        Shock();
-        Cpr();
-        Amio();
+        SecondShockableCycle();
         Give("LMA");
-        Cycle(3);
-        Shock();
-        Cpr();
-        Epi();
-        Amio();
+        ThirdShockableCycle();
         Cycle(4);
         Cpr();
         Cycle(5);
