@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class StoreController : MonoBehaviour
 {
-    public const string UNLOCK_PRODUCT_ID = "com.peltalin.resusdays.unlock";
+    public const string UNLOCK_PRODUCT_ID = "unlock_days";
 
     public static bool IsPending { get; set; }
     /// <summary>
