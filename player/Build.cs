@@ -82,4 +82,30 @@ public static class Build
     }
 
     public static Animator Animated(string name, Transform parent = null, bool active = true) => Add<Animator>(name, parent, active);
+
+    /// <summary>Three stars, each a "*" text, shown while its object is active.</summary>
+    public static GameObject[] Stars(string prefix, Transform parent, bool active)
+    {
+        GameObject[] stars = Many(prefix, 3, parent, active);
+        foreach (GameObject star in stars) star.AddComponent<Text>().text = "*";
+        return stars;
+    }
+
+    /// <summary>Makes each object a full-screen panel that catches the clicks on what is drawn under it.</summary>
+    public static void BlockClicks(params GameObject[] panels)
+    {
+        foreach (GameObject panel in panels) panel.AddComponent<BlocksClicks>();
+    }
+
+    /// <summary>Moves each object, in this order, after its siblings, so it is drawn above them.</summary>
+    public static void ToFront(params GameObject[] objects)
+    {
+        foreach (GameObject go in objects) go.transform.SetParent(go.transform.parent, false);
+    }
 }
+
+/// <summary>
+/// A full-screen background (raycast target): while it shows, a click on anything drawn under it
+/// stops there.
+/// </summary>
+public class BlocksClicks : Component { }

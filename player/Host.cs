@@ -14,44 +14,79 @@ using UnityEngine.UI;
 public static class Host
 {
     /// <summary>
-    /// Starts the game as a new process would: the scripts' static state is cleared, then the
-    /// scene is loaded.
+    /// Each static field of the scripts with the value it had before the first start: its
+    /// initialiser's, else its default.
+    /// </summary>
+    static Dictionary<FieldInfo, object> initialStatics;
+
+    /// <summary>
+    /// Starts the game as a new process would: the scripts' static fields get their first values
+    /// back, then the scene is loaded.
     /// </summary>
     public static void Start(string scene)
     {
         Scenes.Register();
-        foreach (Type type in typeof(CurrentLevelController).Assembly.GetTypes())
-            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                if (!field.IsLiteral && !field.IsInitOnly)
-                    field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+        initialStatics ??= typeof(CurrentLevelController).Assembly.GetTypes()
+            .SelectMany(type => type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            .Where(field => !field.IsLiteral && !field.IsInitOnly)
+            .ToDictionary(field => field, field => field.GetValue(null));
+        foreach (var pair in initialStatics) pair.Key.SetValue(null, pair.Value);
         Engine.Boot(scene);
     }
 
     /// <summary>
     /// Clicks the active, interactable Button or Toggle on the object of that name (a command's
-    /// menu item answers to its CallbackName); false when there is none.
+    /// menu item answers to its CallbackName), if a player could reach it: on screen and drawn
+    /// above every shown panel that blocks clicks. False when there is none.
     /// </summary>
     public static bool Click(string name)
     {
-        foreach (GameObject go in Engine.Objects.Reverse())
+        if (!Engine.Objects.Any(go => AnswersTo(go, name) && go.activeInHierarchy)) return false;
+        foreach (GameObject go in DrawOrder().AsEnumerable().Reverse())
         {
-            if (!go.activeInHierarchy) continue;
-            var item = go.GetComponent<UICommandItem>();
-            if (go.name != name && (item == null || item.command == null || item.command.CallbackName != name)) continue;
-            var button = go.GetComponent<Button>();
-            if (button != null && button.enabled && button.IsInteractable())
+            if (!go.activeInHierarchy || !OnScreen(go.transform)) continue;
+            if (AnswersTo(go, name))
             {
-                button.onClick.Invoke();
-                return true;
+                var button = go.GetComponent<Button>();
+                if (button != null && button.enabled && button.IsInteractable())
+                {
+                    button.onClick.Invoke();
+                    return true;
+                }
+                var toggle = go.GetComponent<Toggle>();
+                if (toggle != null && toggle.enabled && toggle.IsInteractable())
+                {
+                    toggle.Click();
+                    return true;
+                }
             }
-            var toggle = go.GetComponent<Toggle>();
-            if (toggle != null && toggle.enabled && toggle.IsInteractable())
-            {
-                toggle.Click();
-                return true;
-            }
+            // Its children are drawn after it and were passed already; all else lies under it.
+            if (go.GetComponent<BlocksClicks>() != null && (go.GetComponent<Image>() is not Image image || image.enabled)) return false;
         }
         return false;
+    }
+
+    static bool AnswersTo(GameObject go, string name)
+    {
+        if (go.name == name) return true;
+        var item = go.GetComponent<UICommandItem>();
+        return item != null && item.command != null && item.command.CallbackName == name;
+    }
+
+    /// <summary>
+    /// Every live object in the order Unity draws it: the roots as made, each object before its
+    /// children, and children in sibling order.
+    /// </summary>
+    static List<GameObject> DrawOrder()
+    {
+        var drawn = new List<GameObject>();
+        void Visit(Transform t)
+        {
+            drawn.Add(t.gameObject);
+            foreach (Transform child in t) Visit(child);
+        }
+        foreach (GameObject go in Engine.Objects.Where(o => o.transform.parent == null).ToList()) Visit(go.transform);
+        return drawn;
     }
 
     /// <summary>

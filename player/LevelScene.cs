@@ -144,13 +144,15 @@ public static partial class Scenes
         Label("Name", dialogue.dialoguePanel.transform);
         dialogue.avatar = Image("Avatar", dialogue.dialoguePanel.transform);
         dialogue.dialogueBackground = Button("DialogueNext", dialogueBox.transform, "Next", dialogue, "ContinueDialogue");
+        BlockClicks(dialogue.dialogueBackground.gameObject);
 
         var log = Add<LogController>("Log", canvas);
         log.panel = Panel("LogPanel", log.transform, "Treatment log");
         Transform scroll = Obj("Scroll View", Obj("Panel", log.panel.transform).transform).transform;
         scroll.gameObject.AddComponent<ScrollRect>();
         log.content = Obj("LogContent", scroll);
-        Button("LogButton", log.transform, "Log", log, "Show").onClick.AddPersistentListener(log, "PlaySound");
+        BlockClicks(log.panel);
+        Button("LogButton", canvas, "Log", log, "Show").onClick.AddPersistentListener(log, "PlaySound");
         Button("LogClose", log.panel.transform, "Close", log, "Hide").onClick.AddPersistentListener(log, "PlaySound");
 
         var status = Add<UIStatus>("Status", canvas);
@@ -164,6 +166,7 @@ public static partial class Scenes
         var card = Add<UIModalEvaluation>("Evaluation", canvas);
         card.modalBackground = Image("CardBackground", card.transform);
         card.modalBackground.enabled = false;
+        BlockClicks(card.modalBackground.gameObject);
         card.modal = Panel("DiagnosisCard", card.transform, null);
         card.diagnosis = Label("DiagnosisText", card.modal.transform);
         card.description = Label("DescriptionText", card.modal.transform);
@@ -177,15 +180,16 @@ public static partial class Scenes
         flow.levelPanel = Panel("LevelPanel", f, null);
         flow.levelNum = Label("LevelNum", flow.levelPanel.transform);
         flow.levelDesc = Label("LevelDesc", flow.levelPanel.transform);
+        flow.overlay = Obj("Overlay", f, false);
         flow.newCommandPanel = Panel("NewCommandPanel", f, "New commands have been added to the menu for today's case.");
         Button("NewCommandClose", flow.newCommandPanel.transform, "OK", flow, "HideNewCommand");
-        flow.overlay = Obj("Overlay", f, false);
         flow.winPanel = Panel("WinPanel", f, "The patient is saved!");
-        flow.stars = Many("WinStar", 3, flow.winPanel.transform, true);
+        flow.stars = Stars("WinStar", flow.winPanel.transform, true);
         flow.scoreText = Label("ScoreText", flow.winPanel.transform);
         flow.fullScoreText = Label("WinFullScoreText", flow.winPanel.transform);
         flow.fireworks = Many("WinFirework", 2, flow.winPanel.transform, true);
         flow.losePanel = Panel("LosePanel", f, "The patient didn't make it.");
+        BlockClicks(flow.overlay, flow.newCommandPanel, flow.winPanel, flow.losePanel);
 
         var pause = Add<PauseMenu>("PauseMenu", canvas);
         pause.panel = Panel("PausePanel", pause.transform, "Paused");
@@ -193,11 +197,11 @@ public static partial class Scenes
         pause.description = Label("PauseDescription", pause.panel.transform);
         pause.TxIcons = Tmp("PauseTreatmentIcons", pause.panel.transform);
         pause.ekgAnim = Animated("PauseECG", pause.panel.transform);
-        Button("PauseButton", pause.transform, "Pause", pause, "PauseBtnClicked").onClick.AddPersistentListener(pause, "PlaySound");
+        BlockClicks(pause.panel);
+        Button("PauseButton", canvas, "Pause", pause, "PauseBtnClicked").onClick.AddPersistentListener(pause, "PlaySound");
         Button("ResumeButton", pause.panel.transform, "Resume", pause, "ResumeBtnClicked").onClick.AddPersistentListener(pause, "PlaySound");
         Button("RestartButton", pause.panel.transform, "Restart", pause, "RestartLevel");
         Button("MenuButton", pause.panel.transform, "Main menu", pause, "GoMainMenu");
-        Button("NextDayButton", pause.panel.transform, "Next day", pause, "GoNextLevel");
         Button("QuitButton", pause.panel.transform, "Quit", pause, "Quit");
         Button("WinNext", flow.winPanel.transform, "Next day", pause, "GoNextLevel");
         Button("WinRestart", flow.winPanel.transform, "Play again", pause, "RestartLevel");
@@ -206,6 +210,7 @@ public static partial class Scenes
         Button("LoseMenu", flow.losePanel.transform, "Main menu", pause, "GoMainMenu");
         OptionsController options = Options(pause.panel.transform, "Hide");
         Button("OptionsButton", pause.panel.transform, "Options", options, "Show").onClick.AddPersistentListener(options, "PlaySound");
+        ToFront(options.gameObject);
 
         var commands = Add<UICommands>("CommandMenu", canvas);
         commands.gameObject.AddComponent<CanvasGroup>();
@@ -231,11 +236,14 @@ public static partial class Scenes
         Add<UICommandsEventHandler>("CommandsEventHandler");
         Add<CommandsController>("CommandsController");
         Add<Excrete>("Excrete");
+        // The full-screen panels are drawn above the command menu and the pause and log buttons.
+        ToFront(log.gameObject, card.gameObject, dialogue.gameObject, pause.gameObject, flow.gameObject);
 
         if (day == 1)
         {
             var tutorial = Add<TutorialController>("Tutorial", canvas);
             tutorial.overlay = Obj("TutorialOverlay", tutorial.transform, false);
+            BlockClicks(tutorial.overlay);
             tutorial.slides = new GameObject[6];
             for (int i = 0; i < 6; i++)
             {
@@ -246,6 +254,7 @@ public static partial class Scenes
             levelUI.StoreModal = Panel("StoreModal", levelUI.transform, "Days 2 to 7 are locked. Unlock them in the store?", true);
             Button("GoToStore", levelUI.StoreModal.transform, "Store", levelUI, "GoToStore");
             Button("CloseStoreModal", levelUI.StoreModal.transform, "Close", levelUI, "CloseModal");
+            BlockClicks(levelUI.StoreModal);
         }
 
         GameObject level = Obj("LevelController");

@@ -54,6 +54,7 @@ public static partial class Scenes
         var options = Add<OptionsController>("Options", parent);
         GameObject panel = Panel("OptionsPanel", options.transform, "Options");
         options.panel = panel;
+        BlockClicks(panel);
         options.sfxToggle = Toggle("SFXToggle", panel.transform, "Sound effects", options, "SetSFX");
         options.sfxText = Label("SFXText", panel.transform);
         options.musicToggle = Toggle("MusicToggle", panel.transform, "Music", options, "SetMusic");
@@ -89,6 +90,8 @@ public static partial class Scenes
         Button("ResetNo", menu.resetModal.transform, "No", menu, "HideModal");
         OptionsController options = Options(ui, "MainMenuHide");
         Button("OptionsButton", ui, "Options", options, "Show");
+        BlockClicks(menu.aboutPanel, menu.resetModal);
+        ToFront(menu.aboutPanel, menu.resetModal, options.gameObject);
     }
 
     static void StageSelect()
@@ -104,9 +107,8 @@ public static partial class Scenes
             tile.AddComponent<Image>();
             var item = tiles[i] = tile.AddComponent<SelectLevelItem>();
             tile.AddComponent<Button>().onClick.AddPersistentListener(item, "LoadLevel", "Level0" + (i + 1));
-            item.star1 = Obj("Day" + (i + 1) + "Star1", tile.transform, false);
-            item.star2 = Obj("Day" + (i + 1) + "Star2", tile.transform, false);
-            item.star3 = Obj("Day" + (i + 1) + "Star3", tile.transform, false);
+            GameObject[] stars = Stars("Day" + (i + 1) + "Star", tile.transform, false);
+            item.star1 = stars[0]; item.star2 = stars[1]; item.star3 = stars[2];
             item.levelNum = Label("Day" + (i + 1) + "Num", tile.transform);
             item.levelDesc = Label("Day" + (i + 1) + "Desc", tile.transform);
             item.underDevPanel = Panel("Day" + (i + 1) + "UnderDev", tile.transform, "Coming soon");
@@ -117,6 +119,7 @@ public static partial class Scenes
         Button("BackButton", ui, "Back", select, "LoadLevel", "Menu");
         OptionsController options = Options(ui, "Hide");
         Button("OptionsButton", ui, "Options", options, "Show");
+        ToFront(options.gameObject);
     }
 
     static void Store()
@@ -139,6 +142,7 @@ public static partial class Scenes
         store.errorPanel = Panel("ErrorPanel", ui, "Purchase failed");
         store.errorMsg = Label("ErrorMessage", store.errorPanel.transform);
         Button("ErrorClose", store.errorPanel.transform, "OK", store, "HideErrorMsg");
+        BlockClicks(store.overlay, store.thanksMsg, store.errorPanel);
     }
 
     static void Win()

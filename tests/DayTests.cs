@@ -41,7 +41,7 @@ public class DayTests
         UntilShown("WinPanelTitle", 900f);
         Wait(3f);
         NoErrors();
-        Assert.True(Find("WinStar" + stars).activeSelf);
+        Assert.Contains("WinStar" + stars + ": *", Screen);
         Assert.Equal(stars, PlayerPrefsController.GetLvlStar(day));
     }
 
@@ -123,6 +123,13 @@ public class DayTests
         UntilShown("Name: Dr. Papaya");
         Won(1, 3);
         Assert.Equal(8, Patient.instance.Star);
+        Click("WinNext");
+        Assert.Contains("StoreModalTitle", Screen);
+        Click("CloseStoreModal");
+        Assert.DoesNotContain("StoreModalTitle", Screen);
+        Click("WinNext");
+        Click("GoToStore");
+        Assert.Equal("Store", Engine.ActiveScene);
     }
 
     [Fact]
@@ -162,8 +169,10 @@ public class DayTests
         Fresh("Level03");
         UnstableBradycardia("MaskBag", "Doctor! He’s still breathing by himself.");
         Won(3, 3);
+        Click("WinNext");
+        Assert.Equal("Level04", Engine.ActiveScene);
         Restart("StageSelect");
-        Assert.True(Find("Day3Star3").activeSelf);
+        Assert.Contains("Day3Star3: *", Screen);
     }
 
     [Fact]
@@ -197,6 +206,7 @@ public class DayTests
         Fresh("Level06");
         Wrong("Vagal", "It didn't help at all.");
         UnstableBradycardia();
+        UntilShown("TextContent: Mr. Pineapple! Mr. Pineapple! Do you hear me?");
         State(GameStates.ArrestCycle);
         Assert.Equal("Asystole", CurrentLevelController.currentDx.fullName);
         Cpr();
@@ -240,6 +250,8 @@ public class DayTests
         Assert.Equal(0f, Patient.instance.Health);
         Assert.Equal(0f, Time.timeScale);
         Assert.False(Find("WinPanel").activeSelf);
+        Assert.False(Host.Click("PauseButton"));
+        Assert.False(Host.Click("ToggleProcedure"));
         Click("LoseRestart");
         Wait(0.6f);
         Assert.Equal(60f, Patient.instance.Health);
@@ -335,7 +347,7 @@ public class DayTests
         Click("ResumeButton");
         Assert.True(Source(AudioType.Grunt).isPlaying);
         Click("PauseButton");
-        Click("NextDayButton");
+        Click("MenuButton");
         Assert.True(Source(AudioType.Theme2).isPlaying);
         Assert.False(Source(AudioType.Theme).isPlaying);
     }

@@ -43,6 +43,7 @@ public class LevelUiTests
         Fresh("Level02");
         Until(DayTests.Ready);
         Assert.True(Find("ToggleProcedure").transform.Find("Noti").gameObject.activeSelf);
+        Assert.False(Host.Click("StartCPR"));
         Assert.False(Find("ToggleBreathing").GetComponent<Toggle>().IsInteractable());
         Click("ToggleProcedure");
         Assert.Equal(1f, Time.timeScale);
@@ -69,6 +70,7 @@ public class LevelUiTests
         Assert.Contains("TextContent: Help! The patient is unresponsive", Screen);
         Assert.Contains("Name: Coconut", Screen);
         Assert.Contains("Role: Nurse, Role: Airway Management", Screen);
+        Assert.False(Host.Click("PauseButton"));
         float frozenAt = Time.time;
         Wait(3f);
         Assert.Equal(frozenAt, Time.time);
@@ -77,6 +79,10 @@ public class LevelUiTests
         Assert.Equal(0f, Time.timeScale);
         Click("DialogueNext");
         Assert.DoesNotContain("TextContent", Screen);
+        Assert.Equal(4f, Time.timeScale);
+        Until(() => Find("Slide1").activeSelf, read: false);
+        Assert.False(Host.Click("PauseButton"));
+        Click("Slide1Close");
         Assert.Equal(4f, Time.timeScale);
     }
 
@@ -110,20 +116,10 @@ public class LevelUiTests
         Assert.Equal(2, Engine.Log.Count(l => l == "Loaded scene Level02"));
         Assert.Equal(GameStates.ArrestStart, CurrentLevelController.CurrentGameState);
         Click("PauseButton");
-        Click("NextDayButton");
-        Assert.Equal("Level03", Engine.ActiveScene);
-        Click("PauseButton");
+        Assert.False(Host.Click("LogButton"));
+        Assert.False(Host.Click("NextDayButton"));
         Click("MenuButton");
         Assert.Equal("Menu", Engine.ActiveScene);
-
-        Fresh("Level01");
-        Wait(3f);
-        Click("PauseButton");
-        Click("NextDayButton");
-        Assert.Equal("Level01", Engine.ActiveScene);
-        Assert.Contains("StoreModalTitle", Screen);
-        Click("GoToStore");
-        Assert.Equal("Store", Engine.ActiveScene);
 
         Fresh("Level04");
         Click("PauseButton");

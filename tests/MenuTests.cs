@@ -21,6 +21,7 @@ public class MenuTests
         Assert.True(Source(AudioType.Theme2).isPlaying);
         Click("AboutButton");
         Assert.Contains("AboutText", Screen);
+        Assert.False(Host.Click("OptionsButton"));
         Click("AboutClose");
         Assert.DoesNotContain("AboutText", Screen);
         Click("ResetButton");
@@ -40,8 +41,8 @@ public class MenuTests
         PlayerPrefsController.SetLvlStar(1, 2);
         Click("PlayButton");
         Assert.Equal("StageSelect", Engine.ActiveScene);
-        Assert.True(Find("Day1Star2").activeSelf);
-        Assert.False(Find("Day1Star3").activeSelf);
+        Assert.Contains("Day1Star2: *", Screen);
+        Assert.DoesNotContain("Day1Star3", Screen);
         Assert.True(Find("Day2Locked").activeSelf);
         Assert.False(Host.Click("Day2"));
         Click("Day1");
@@ -84,6 +85,8 @@ public class MenuTests
         Click("UnlockButton");
         Assert.Contains("ErrorMessage: The payment was declined.", Screen);
         Assert.True(Find("UnlockButton").GetComponent<Button>().IsInteractable());
+        Assert.False(Host.Click("UnlockButton"));
+        Assert.False(Host.Click("MenuButton"));
         Click("ErrorClose");
         Click("MenuButton");
         Click("PlayButton");
