@@ -13,6 +13,14 @@ public class Adeno : BaseCommand
     UICommandsEventHandler.OnAdeno += new UICommandsEventHandler.CommandEventHandler(RunEvaluation);
   }
 
+  /// <summary>
+  /// Static events outlive the scene, so the handlers leave with this component.
+  /// </summary>
+  private void OnDestroy()
+  {
+    UICommandsEventHandler.OnAdeno -= new UICommandsEventHandler.CommandEventHandler(RunEvaluation);
+  }
+
   public override void StandardArrestCommand()
   {
     ToastSystem.instance.AddNewToast("Adenosine 6 mg IV");

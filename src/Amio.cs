@@ -21,6 +21,15 @@ public class Amio : BaseCommand
     expectedCount = GetExpectedCount();
   }
 
+  /// <summary>
+  /// Static events outlive the scene, so the handlers leave with this component.
+  /// </summary>
+  private void OnDestroy()
+  {
+    UICommandsEventHandler.OnAmio -= new UICommandsEventHandler.CommandEventHandler(RunEvaluation);
+    CurrentLevelEventHandler.OnEnterArrestCycle -= new CurrentLevelEventHandler.GoalEventHandler(ResetStar);
+  }
+
   int GetExpectedCount()
   {
     // Level 1 expects one bolus, levels 2 and 7 expect two, every other level none.

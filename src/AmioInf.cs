@@ -7,18 +7,33 @@ using System.Collections;
 /// </summary>
 public class AmioInf : BaseCommand
 {
+  /// <summary>
+  /// Set by a start press until its delayed outcome lands, so a press in between starts nothing.
+  /// </summary>
+  bool isStarting;
 
   private void Start()
   {
     UICommandsEventHandler.OnAmioInf += new UICommandsEventHandler.CommandEventHandler(RunEvaluation);
   }
 
+  /// <summary>
+  /// Static events outlive the scene, so the handlers leave with this component.
+  /// </summary>
+  private void OnDestroy()
+  {
+    UICommandsEventHandler.OnAmioInf -= new UICommandsEventHandler.CommandEventHandler(RunEvaluation);
+  }
+
   public override void StandardArrestCommand()
   {
-    // IsOnAmioInf is set only after the coroutine's delay, so a second press during the effect
-    // starts another infusion instead of stopping it.
+    // IsOnAmioInf is set only after the coroutine's delay; until then isStarting keeps a second
+    // press from starting another infusion.
     if (!pt.IsOnAmioInf)
     {
+      if (isStarting)
+        return;
+      isStarting = true;
       ToastSystem.instance.AddNewToast("Amiodarone 150 mg IV over 10 minutes");
       EffectController.instance.PlayEffect("AmioInf");
       AudioManager.instance.Play(AudioType.Magic1);
@@ -42,6 +57,7 @@ public class AmioInf : BaseCommand
   IEnumerator EffectArrest()
   {
     yield return new WaitForSecondsRealtime(EffectController.instance.EffectLength + 1f);
+    isStarting = false;
     // In arrest and brady the infusion always runs but is always penalised.
     arCtrl.ToggleInfusion("AmioInfEffect");
     DialogueSystem.instance.AddNewDialogue(arCtrl.dialogs.infusion, NPCRole.Med);
@@ -57,6 +73,9 @@ public class AmioInf : BaseCommand
   {
     if (!pt.IsOnAmioInf)
     {
+      if (isStarting)
+        return;
+      isStarting = true;
       ToastSystem.instance.AddNewToast("Amiodarone 150 mg IV over 10 minutes");
       EffectController.instance.PlayEffect("AmioInf");
       AudioManager.instance.Play(AudioType.Magic1);
@@ -77,6 +96,7 @@ public class AmioInf : BaseCommand
   {
     GameStates tmp = CurrentLevelController.CurrentGameState;
     yield return new WaitForSecondsRealtime(EffectController.instance.EffectLength + 1f);
+    isStarting = false;
     brCtrl.ToggleInfusion("AmioInfEffect");
     if (tmp == GameStates.BradyStable)
       DialogueSystem.instance.AddNewDialogue(brCtrl.dialogs.waitForEKG, NPCRole.Med);
@@ -96,6 +116,9 @@ public class AmioInf : BaseCommand
     //First use of AmioInf
     if (!pt.IsOnAmioInf)
     {
+      if (isStarting)
+        return;
+      isStarting = true;
       ToastSystem.instance.AddNewToast("Amiodarone 150 mg IV over 10 minutes");
       EffectController.instance.PlayEffect("AmioInf");
       AudioManager.instance.Play(AudioType.Magic1);
@@ -125,6 +148,7 @@ public class AmioInf : BaseCommand
   {
     GameStates tmp = CurrentLevelController.CurrentGameState;
     yield return new WaitForSecondsRealtime(EffectController.instance.EffectLength + 1f);
+    isStarting = false;
     //Correct amio inf action
     if (tmp == GameStates.TachhyWide)
     {

@@ -9,6 +9,14 @@ public class Atropine : BaseCommand
     UICommandsEventHandler.OnAtropine += new UICommandsEventHandler.CommandEventHandler(RunEvaluation);
   }
 
+  /// <summary>
+  /// Static events outlive the scene, so the handlers leave with this component.
+  /// </summary>
+  private void OnDestroy()
+  {
+    UICommandsEventHandler.OnAtropine -= new UICommandsEventHandler.CommandEventHandler(RunEvaluation);
+  }
+
   public override void StandardArrestCommand()
   {
     ToastSystem.instance.AddNewToast("Atropine 0.5 mg IV");

@@ -12,6 +12,14 @@ public class BetaBlocker : BaseCommand
     UICommandsEventHandler.OnBetaBlocker += new UICommandsEventHandler.CommandEventHandler(RunEvaluation);
   }
 
+  /// <summary>
+  /// Static events outlive the scene, so the handlers leave with this component.
+  /// </summary>
+  private void OnDestroy()
+  {
+    UICommandsEventHandler.OnBetaBlocker -= new UICommandsEventHandler.CommandEventHandler(RunEvaluation);
+  }
+
   public override void StandardArrestCommand()
   {
     ToastSystem.instance.AddNewToast("Beta Blocker, standard dose");

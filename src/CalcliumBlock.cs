@@ -13,6 +13,14 @@ public class CalcliumBlock : BaseCommand
     UICommandsEventHandler.OnCalcliumBlock += new UICommandsEventHandler.CommandEventHandler(RunEvaluation);
   }
 
+  /// <summary>
+  /// Static events outlive the scene, so the handlers leave with this component.
+  /// </summary>
+  private void OnDestroy()
+  {
+    UICommandsEventHandler.OnCalcliumBlock -= new UICommandsEventHandler.CommandEventHandler(RunEvaluation);
+  }
+
   public override void StandardArrestCommand()
   {
     ToastSystem.instance.AddNewToast("Calcium Channel Blocker, standard dose");

@@ -12,6 +12,14 @@ public class CardioVerse : BaseCommand
 		UICommandsEventHandler.OnCardioVerse += RunEvaluation;
 	}
 
+	/// <summary>
+	/// Static events outlive the scene, so the handlers leave with this component.
+	/// </summary>
+	void OnDestroy()
+	{
+		UICommandsEventHandler.OnCardioVerse -= RunEvaluation;
+	}
+
 	public override void StandardArrestCommand()
 	{
 		ToastSystem.instance.AddNewToast("Synchronized Cardioversion 50-200J");

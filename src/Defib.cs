@@ -18,6 +18,15 @@ public class Defib : BaseCommand
 		expectedCount = GetExpectedCount();
 	}
 
+	/// <summary>
+	/// Static events outlive the scene, so the handlers leave with this component.
+	/// </summary>
+	void OnDestroy()
+	{
+		UICommandsEventHandler.OnDefib -= RunEvaluation;
+		CurrentLevelEventHandler.OnEnterArrestCycle -= ResetStar;
+	}
+
 	private int GetExpectedCount()
     {
         switch (CurrentLevelController.currentLvl)

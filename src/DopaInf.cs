@@ -7,9 +7,22 @@ using UnityEngine;
 /// </summary>
 public class DopaInf : BaseCommand
 {
+	/// <summary>
+	/// Set by a start press until its delayed outcome lands, so a press in between starts nothing.
+	/// </summary>
+	bool isStarting;
+
 	void Start()
 	{
 		UICommandsEventHandler.OnDopaInf += RunEvaluation;
+	}
+
+	/// <summary>
+	/// Static events outlive the scene, so the handlers leave with this component.
+	/// </summary>
+	void OnDestroy()
+	{
+		UICommandsEventHandler.OnDopaInf -= RunEvaluation;
 	}
 
 	public override void StandardArrestCommand()
@@ -17,6 +30,9 @@ public class DopaInf : BaseCommand
 		// Check if the medicine is on or not
 		if (!pt.IsOnDopaInf)
 		{
+			if (isStarting)
+				return;
+			isStarting = true;
 			ToastSystem.instance.AddNewToast("Dopamine 2-20 mcg/kg per minute");
 			EffectController.instance.PlayEffect("DopaInf");
 			AudioManager.instance.Play(AudioType.Magic1);
@@ -37,6 +53,7 @@ public class DopaInf : BaseCommand
 	IEnumerator EffectArrest()
 	{
 		yield return new WaitForSecondsRealtime(EffectController.instance.EffectLength + 1f);
+		isStarting = false;
 
 		arCtrl.ToggleInfusion("DopaInfEffect");
 		DialogueSystem.instance.AddNewDialogue(arCtrl.dialogs.infusion, NPCRole.Med);
@@ -53,6 +70,9 @@ public class DopaInf : BaseCommand
 		// Check if the medicine is on or not
 		if (!pt.IsOnDopaInf)
 		{
+			if (isStarting)
+				return;
+			isStarting = true;
 			ToastSystem.instance.AddNewToast("Dopamine 2-20 mcg/kg per minute");
 			EffectController.instance.PlayEffect("DopaInf");
 			AudioManager.instance.Play(AudioType.Magic1);
@@ -83,6 +103,7 @@ public class DopaInf : BaseCommand
 		// player acted in.
 		GameStates tmp = CurrentLevelController.CurrentGameState;
 		yield return new WaitForSecondsRealtime(EffectController.instance.EffectLength + 1f);
+		isStarting = false;
 
 		CommandsController.instance.ChangeCommandName("DopaInf", "Stop Dopamine Infusion");
 		pt.IsOnDopaInf = true;
@@ -146,6 +167,9 @@ public class DopaInf : BaseCommand
 		// Check if the medicine is on or not
 		if (!pt.IsOnDopaInf)
 		{
+			if (isStarting)
+				return;
+			isStarting = true;
 			ToastSystem.instance.AddNewToast("Dopamine 2-20 mcg/kg per minute");
 			EffectController.instance.PlayEffect("DopaInf");
 			AudioManager.instance.Play(AudioType.Magic1);
@@ -165,6 +189,7 @@ public class DopaInf : BaseCommand
 	IEnumerator EffectTachy()
 	{
 		yield return new WaitForSecondsRealtime(EffectController.instance.EffectLength + 1f);
+		isStarting = false;
 
 		taCtrl.ToggleInfusion("DopaInfEffect");
 		// Doing dopaInf in Tachy cohort is wrong - -1 star

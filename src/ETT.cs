@@ -11,6 +11,14 @@ public class ETT : BaseCommand
 		UICommandsEventHandler.OnETT += RunEvaluation;
 	}
 
+	/// <summary>
+	/// Static events outlive the scene, so the handlers leave with this component.
+	/// </summary>
+	void OnDestroy()
+	{
+		UICommandsEventHandler.OnETT -= RunEvaluation;
+	}
+
 	public override void StandardArrestCommand()
 	{
 		ToastSystem.instance.AddNewToast("Endotracheal ventilation");

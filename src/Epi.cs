@@ -18,6 +18,15 @@ public class Epi : BaseCommand
 		expectedCount = GetExpectedCount();
 	}
 
+	/// <summary>
+	/// Static events outlive the scene, so the handlers leave with this component.
+	/// </summary>
+	void OnDestroy()
+	{
+		UICommandsEventHandler.OnEpi -= RunEvaluation;
+		CurrentLevelEventHandler.OnEnterArrestCycle -= ResetStar;
+	}
+
 	private int GetExpectedCount()
     {
 		switch (CurrentLevelController.currentLvl)

@@ -7,9 +7,22 @@ using UnityEngine;
 /// </summary>
 public class EpiInf : BaseCommand
 {
+	/// <summary>
+	/// Set by a start press until its delayed outcome lands, so a press in between starts nothing.
+	/// </summary>
+	bool isStarting;
+
 	void Start()
 	{
 		UICommandsEventHandler.OnEpiInf += RunEvaluation;
+	}
+
+	/// <summary>
+	/// Static events outlive the scene, so the handlers leave with this component.
+	/// </summary>
+	void OnDestroy()
+	{
+		UICommandsEventHandler.OnEpiInf -= RunEvaluation;
 	}
 
 	public override void StandardArrestCommand()
@@ -17,6 +30,9 @@ public class EpiInf : BaseCommand
 		// Check if the medicine is on or not
 		if (!pt.IsOnEpiInf)
 		{
+			if (isStarting)
+				return;
+			isStarting = true;
 			ToastSystem.instance.AddNewToast("Epinephrine 2-10 mcg per minute");
 			EffectController.instance.PlayEffect("EpiInf");
 			AudioManager.instance.Play(AudioType.Magic1);
@@ -36,6 +52,7 @@ public class EpiInf : BaseCommand
 	IEnumerator EffectArrest()
 	{
 		yield return new WaitForSecondsRealtime(EffectController.instance.EffectLength + 1f);
+		isStarting = false;
 
 		arCtrl.ToggleInfusion("EpiInfEffect");
 		DialogueSystem.instance.AddNewDialogue(arCtrl.dialogs.infusion, NPCRole.Med);
@@ -52,6 +69,9 @@ public class EpiInf : BaseCommand
 		// Check if the medicine is on or not
 		if (!pt.IsOnEpiInf)
 		{
+			if (isStarting)
+				return;
+			isStarting = true;
 			ToastSystem.instance.AddNewToast("Epinephrine 2-10 mcg per minute");
 			EffectController.instance.PlayEffect("EpiInf");
 			AudioManager.instance.Play(AudioType.Magic1);
@@ -81,6 +101,7 @@ public class EpiInf : BaseCommand
 		// the press.
 		GameStates tmp = CurrentLevelController.CurrentGameState;
 		yield return new WaitForSecondsRealtime(EffectController.instance.EffectLength + 1f);
+		isStarting = false;
 
 		CommandsController.instance.ChangeCommandName("EpiInf", "Stop Epinephrine Infusion");
 		pt.IsOnEpiInf = true;
@@ -143,6 +164,9 @@ public class EpiInf : BaseCommand
 		// Check if the medicine is on or not
 		if (!pt.IsOnEpiInf)
 		{
+			if (isStarting)
+				return;
+			isStarting = true;
 			ToastSystem.instance.AddNewToast("Epinephrine 2-10 mcg per minute");
 			EffectController.instance.PlayEffect("EpiInf");
 			AudioManager.instance.Play(AudioType.Magic1);
@@ -162,6 +186,7 @@ public class EpiInf : BaseCommand
 	IEnumerator EffectTachy()
 	{
 		yield return new WaitForSecondsRealtime(EffectController.instance.EffectLength + 1f);
+		isStarting = false;
 
 		taCtrl.ToggleInfusion("EpiInfEffect");
 		DialogueSystem.instance.AddNewDialogue(taCtrl.dialogs.infusion, NPCRole.Med);

@@ -12,6 +12,14 @@ public class Excrete : BaseCommand
 		UICommandsEventHandler.OnExcrete += RunEvaluation;
 	}
 
+	/// <summary>
+	/// Static events outlive the scene, so the handlers leave with this component.
+	/// </summary>
+	void OnDestroy()
+	{
+		UICommandsEventHandler.OnExcrete -= RunEvaluation;
+	}
+
 	public virtual void RunEvaluation(string commandName)
 	{
 		if (CurrentLevelController.instance.IsInArrestAlgorithm())

@@ -15,6 +15,14 @@ public class IVIOAccess : BaseCommand
 		UICommandsEventHandler.OnIVIOAccess += RunEvaluation;
 	}
 
+	/// <summary>
+	/// Static events outlive the scene, so the handlers leave with this component.
+	/// </summary>
+	void OnDestroy()
+	{
+		UICommandsEventHandler.OnIVIOAccess -= RunEvaluation;
+	}
+
 	public override void RunEvaluation()
 	{
 		if (CurrentLevelController.instance.IsInArrestAlgorithm())

@@ -11,6 +11,14 @@ public class LMA : BaseCommand
 		UICommandsEventHandler.OnLMA += RunEvaluation;
 	}
 
+	/// <summary>
+	/// Static events outlive the scene, so the handlers leave with this component.
+	/// </summary>
+	void OnDestroy()
+	{
+		UICommandsEventHandler.OnLMA -= RunEvaluation;
+	}
+
 	public override void StandardArrestCommand()
 	{
 		ToastSystem.instance.AddNewToast("LMA ventilation");

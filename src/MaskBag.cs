@@ -10,6 +10,14 @@ public class MaskBag : BaseCommand
         UICommandsEventHandler.OnMaskBag += RunEvaluation;
     }
 
+    /// <summary>
+    /// Static events outlive the scene, so the handlers leave with this component.
+    /// </summary>
+    void OnDestroy()
+    {
+        UICommandsEventHandler.OnMaskBag -= RunEvaluation;
+    }
+
     public override void StandardArrestCommand()
     {
         ToastSystem.instance.AddNewToast("Bag-mask ventilation");

@@ -10,6 +10,14 @@ public class Pacing : BaseCommand
         UICommandsEventHandler.OnPacing += RunEvaluation;
     }
 
+    /// <summary>
+    /// Static events outlive the scene, so the handlers leave with this component.
+    /// </summary>
+    void OnDestroy()
+    {
+        UICommandsEventHandler.OnPacing -= RunEvaluation;
+    }
+
     public override void StandardArrestCommand()
     {
         ToastSystem.instance.AddNewToast("Transcutaneous Pacing");

@@ -11,6 +11,15 @@ public class StartCPR : BaseCommand
         CurrentLevelEventHandler.OnEnterArrestCycle += ResetStar;
     }
 
+    /// <summary>
+    /// Static events outlive the scene, so the handlers leave with this component.
+    /// </summary>
+    void OnDestroy()
+    {
+        UICommandsEventHandler.OnStartCPR -= RunEvaluation;
+        CurrentLevelEventHandler.OnEnterArrestCycle -= ResetStar;
+    }
+
     public override void StandardArrestCommand()
     {
         CameraController.instance.MoveToPosition(NPCRole.Patient);

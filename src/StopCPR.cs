@@ -8,6 +8,14 @@ public class StopCPR : BaseCommand
         UICommandsEventHandler.OnStopCPR += RunEvaluation;
     }
 
+    /// <summary>
+    /// Static events outlive the scene, so the handlers leave with this component.
+    /// </summary>
+    void OnDestroy()
+    {
+        UICommandsEventHandler.OnStopCPR -= RunEvaluation;
+    }
+
     public override void StandardArrestCommand()
     {
         arCtrl.StopCPR();

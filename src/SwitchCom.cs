@@ -18,6 +18,15 @@ public class SwitchCom : BaseCommand
     }
 
     /// <summary>
+    /// Static events outlive the scene, so the handlers leave with this component.
+    /// </summary>
+    void OnDestroy()
+    {
+        UICommandsEventHandler.OnSwitchCom -= RunEvaluation;
+        CurrentLevelEventHandler.OnEnterArrestCycle -= ResetStar;
+    }
+
+    /// <summary>
     /// Allowed CPR count since the crash cart for a shockable rhythm; levels other than 2 and 7
     /// allow 0.
     /// </summary>

@@ -10,6 +10,14 @@ public class Vagal : BaseCommand
         UICommandsEventHandler.OnVagal += RunEvaluation;
     }
 
+    /// <summary>
+    /// Static events outlive the scene, so the handlers leave with this component.
+    /// </summary>
+    void OnDestroy()
+    {
+        UICommandsEventHandler.OnVagal -= RunEvaluation;
+    }
+
     public override void StandardBradyCommand()
     {
         ToastSystem.instance.AddNewToast("Vagal Maneuver");

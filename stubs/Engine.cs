@@ -1,6 +1,6 @@
-// Stand-in for the Unity engine's player loop: object lifecycle (Awake, Start, Update, OnDisable),
-// deferred Destroy, Invoke, coroutines, fixed steps, scene loading and prefab instantiation. The
-// host (player/) registers scenes and prefabs and drives frames through this class.
+// Stand-in for the Unity engine's player loop: object lifecycle (Awake, Start, Update, OnDisable,
+// OnDestroy), deferred Destroy, Invoke, coroutines, fixed steps, scene loading and prefab
+// instantiation. The host (player/) registers scenes and prefabs and drives frames through this class.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -242,6 +242,8 @@ namespace UnityEngine
 
         static void Gone(Component c)
         {
+            // As in Unity, OnDestroy reaches only a script that has woken.
+            if (c is MonoBehaviour woken && woken.awoken) Call(woken, "OnDestroy");
             c.destroyed = true;
             components.Remove(c);
             if (c is MonoBehaviour mb)
