@@ -108,7 +108,7 @@ public class AudioManager : MonoBehaviour
 				Play(AudioType.Theme2);
 				currentTheme = 2;
 			}
-			else if (currentTheme == 2 && soundsDic[AudioType.Theme2].isPlaying == false)
+			else if (currentTheme == 2 && soundsDic[AudioType.Theme2].isPlaying == false && scene.name != "Win")
 			{
 				Play(AudioType.Theme2);
 				currentTheme = 2;

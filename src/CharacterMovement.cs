@@ -344,8 +344,8 @@ public class CharacterMovement : MonoBehaviour
 
     IEnumerator CheckIfSwitchComplete(NavObject guy1, NavObject guy2, string moveType)
     {
-        // Exits when either character stops, not when both have.
-        while (guy1.isMoving && guy2.isMoving)
+        // Exits only when both characters have stopped.
+        while (guy1.isMoving || guy2.isMoving)
         {
             yield return null;
         }

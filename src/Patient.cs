@@ -50,13 +50,13 @@ public class Patient : MonoBehaviour
     float newValue;
     /// <summary>
     /// Adds a signed change to health. At 0 or below, health is clamped to 0 and the level is lost.
-    /// Each call that goes below 0 calls Lose again.
+    /// Each call that leaves it at 0 or below calls Lose again.
     /// </summary>
     public void ChangeHealth(float value, string commandName)
     {
         Health += value;
 
-        if (Health < 0)
+        if (Health <= 0)
         {
             Health = 0;
             CurrentLevelController.instance.Lose();

@@ -38,8 +38,8 @@ public class ToastSystem : MonoBehaviour
     }
 
     private IEnumerator HideToast() {
-        // Toasts started together share one object, so the first hide timer to finish hides
-        // whichever text is current.
+        // Toasts share one object; each new toast restarts this timer, so the newest text shows
+        // its full time.
         if (DialogueSystem.instance.IsShowing || UIModalEvaluation.instance.IsShowing) {
             toastObj.SetActive(false);
         }
@@ -55,6 +55,7 @@ public class ToastSystem : MonoBehaviour
         }
         toastObj.SetActive(true);
         toastText.text = text;
-        StartCoroutine(HideToast());
+        StopCoroutine("HideToast");
+        StartCoroutine("HideToast");
     }
 }

@@ -262,6 +262,8 @@ public class UICommandsEventHandler : MonoBehaviour
 
     private void InvokeStopCPR()
     {
+        // Read before the stop event, whose SwithchPosition handler flips the role.
+        NPCRole cprGuy = ArrestController.instance.CurrentCPRGuy;
         // prevent crash at tachyClinic
         // action.invoke need police
         if (OnStopCPR != null)
@@ -269,7 +271,7 @@ public class UICommandsEventHandler : MonoBehaviour
             OnStopCPR();
         }
 
-        if (ArrestController.instance.CurrentCPRGuy == NPCRole.Compressor)
+        if (cprGuy == NPCRole.Compressor)
         {
             CharacterMoveEventHandler.OnCompressorArrive -= InvokeStopCPR;
         }

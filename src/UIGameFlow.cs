@@ -78,11 +78,11 @@ public class UIGameFlow : MonoBehaviour
         background.SetActive(true);
         levelPanel.SetActive(true);
         // Zero-length fades snap the texts to transparent so the following half-second fades
-        // always start from invisible.
-        levelNum.DOFade(0f, 0f);
-        levelDesc.DOFade(0f, 0f);
-        levelNum.DOFade(1f, 0.5f);
-        levelDesc.DOFade(1f, 0.5f);
+        // always start from invisible. The intro's fades run on unscaled time, as speed is zero.
+        levelNum.DOFade(0f, 0f).SetUpdate(true);
+        levelDesc.DOFade(0f, 0f).SetUpdate(true);
+        levelNum.DOFade(1f, 0.5f).SetUpdate(true);
+        levelDesc.DOFade(1f, 0.5f).SetUpdate(true);
         StartCoroutine(FinishIntro());
     }
 
@@ -93,10 +93,10 @@ public class UIGameFlow : MonoBehaviour
     private IEnumerator FinishIntro()
     {
         yield return new WaitForSecondsRealtime(2f);
-        bgImg.DOFade(0f, 1f);
+        bgImg.DOFade(0f, 1f).SetUpdate(true);
         yield return new WaitForSecondsRealtime(0.5f);
-        levelNum.DOFade(0f, 1f);
-        levelDesc.DOFade(0f, 1f);
+        levelNum.DOFade(0f, 1f).SetUpdate(true);
+        levelDesc.DOFade(0f, 1f).SetUpdate(true);
 
         // With a new command, normal speed waits until the player closes the command panel, so
         // play never resumes behind it.
@@ -110,6 +110,8 @@ public class UIGameFlow : MonoBehaviour
         }
         else
         {
+            // The panel goes only once the texts' one-second fade-out has played.
+            yield return new WaitForSecondsRealtime(1f);
             DisableStartUI();
             TimeController.instance.SetNormalSpeed();
         }
@@ -121,16 +123,19 @@ public class UIGameFlow : MonoBehaviour
         levelPanel.SetActive(false);
     }
 
+    /// <summary>
+    /// Runs on unscaled time: a win, a loss or the pause menu has set game speed to zero.
+    /// </summary>
     public void FadeInBG()
     {
         background.SetActive(true);
-        bgImg.DOFade(1f, 0.25f);
+        bgImg.DOFade(1f, 0.25f).SetUpdate(true);
     }
 
     public void FadeInBG(TweenCallback action)
     {
         background.SetActive(true);
-        bgImg.DOFade(1f, 0.25f).OnComplete(action);
+        bgImg.DOFade(1f, 0.25f).SetUpdate(true).OnComplete(action);
     }
 
     public void ShowNewCommand()

@@ -1,5 +1,5 @@
-// Stand-in for DOTween (DG.Tweening): alpha fades on Text and Image, run on unscaled time by the
-// engine's frame loop, with OnComplete callbacks.
+// Stand-in for DOTween (DG.Tweening): alpha fades on Text and Image, run by the engine's frame loop
+// on scaled time, or on unscaled time after SetUpdate(true), with OnComplete callbacks.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -14,6 +14,7 @@ namespace DG.Tweening
         internal Graphic target;
         internal float from, to, duration, elapsed;
         internal TweenCallback onComplete;
+        internal bool independent;
     }
 
     public static class TweenSettingsExtensions
@@ -21,6 +22,12 @@ namespace DG.Tweening
         public static T OnComplete<T>(this T tween, TweenCallback action) where T : Tween
         {
             tween.onComplete = action;
+            return tween;
+        }
+
+        public static T SetUpdate<T>(this T tween, bool isIndependentUpdate) where T : Tween
+        {
+            tween.independent = isIndependentUpdate;
             return tween;
         }
     }
@@ -56,7 +63,7 @@ namespace DG.Tweening
             foreach (Tween t in running.ToList())
             {
                 if (t.target == null) { running.Remove(t); continue; }
-                t.elapsed += unscaledDelta;
+                t.elapsed += t.independent ? unscaledDelta : Time.deltaTime;
                 float k = t.duration <= 0f ? 1f : Mathf.Clamp01(t.elapsed / t.duration);
                 SetAlpha(t.target, t.from + (t.to - t.from) * k);
                 if (k >= 1f)

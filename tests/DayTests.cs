@@ -255,6 +255,12 @@ public class DayTests
         Click("LoseRestart");
         Wait(0.6f);
         Assert.Equal(60f, Patient.instance.Health);
+
+        // Day 5's damage, left untreated after oxygen, brings health to exactly 0.
+        Fresh("Level05");
+        Give("O2can");
+        Until(() => Patient.instance.Health <= 0f, 900f);
+        Assert.Equal(0f, Time.timeScale);
     }
 
     [Fact]
@@ -263,6 +269,8 @@ public class DayTests
         Fresh("Level02");
         int arrivals = 0;
         CharacterMoveEventHandler.OnRecorderArrive += () => arrivals++;
+        bool swapEndedWhileWalking = false;
+        CharacterMoveEventHandler.OnSwitchMovingAirwayStop += () => swapEndedWhileWalking |= CharacterMovement.instance.GetNavObject(NPCRole.Leader).isMoving;
         Vector3 door = Find("Leader").transform.position;
         Give("StartCPR");
         Until(() => Arrest.IsStartedCPR);
@@ -283,9 +291,12 @@ public class DayTests
         Until(() => Near("Airway", "ETTPos"));
         Until(() => Near("Compressor", "ETTAvoidPos"));
         Assert.True(Find("Leader").GetComponent<Animator>().GetBool("Inserting"));
+        Wait(0.5f); // the camera's glide
         Assert.Equal(Find("AirwayView").transform.position, Camera.main.transform.position);
         Until(() => Find("AdvancedAirway").activeSelf);
         Until(() => Near("Airway", "AirwayPos"));
+        Assert.False(swapEndedWhileWalking);
+        Assert.True(Arrest.IsStartedCPR);
         NoErrors();
     }
 

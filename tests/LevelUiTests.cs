@@ -25,7 +25,7 @@ public class LevelUiTests
         Assert.Contains("LevelNum: Day 1", Screen);
         Assert.Contains("LevelDesc: Beginning Day", Screen);
         Assert.Equal(0f, Time.timeScale);
-        Wait(2f);
+        Wait(3f);
         Assert.DoesNotContain("LevelNum", Screen);
         Assert.Equal(4f, Time.timeScale);
 
