@@ -57,9 +57,9 @@ public class DiagnosisDatabase : MonoBehaviour {
 
         arr.Clear();
         // Unknown NSR
-        DxList.Add(Diagnosis.NSRBrad, new DiagnosisItem("Normal Sinus Rhythm", 1, "The patient is stable now.", arr, Diagnosis.UnknownBrad));
+        DxList.Add(Diagnosis.NSRBrad, new DiagnosisItem("Normal Sinus Rhythm", 1, "The patient is stable now.", arr, Diagnosis.NSRBrad));
         // Give O2, Start IV
-        DxList.Add(Diagnosis.TrdAVblockFin, new DiagnosisItem("Second Degree AV Block (Type II)", 5, "Heart rate 20-40 bpm. The patient is unconscious.", arr, Diagnosis.TrdAVblockFin));
+        DxList.Add(Diagnosis.TrdAVblockFin, new DiagnosisItem("Third Degree AV Block", 5, "Heart rate 20-40 bpm. The patient is unconscious.", arr, Diagnosis.TrdAVblockFin));
         arr.Add(new string[] { "o2can" });
         arr.Add(new string[] { "ivioAccess" });
         DxList.Add(Diagnosis.UnknownBrad, new DiagnosisItem("Unknown Stable Bradycardia", 0, "Waiting for an ECG result.", arr, Diagnosis.UnknownBrad));
@@ -67,11 +67,11 @@ public class DiagnosisDatabase : MonoBehaviour {
         arr.Clear();
         arr.Add(new string[] { "atropine" });
         DxList.Add(Diagnosis.SecAVBlock, new DiagnosisItem("Second Degree AV Block (Type II)", 5, "Heart rate 20-40 bpm. The patient is conscious, but unstable.", arr, Diagnosis.SecAVBlock));
-        DxList.Add(Diagnosis.TrdAVblock, new DiagnosisItem("Second Degree AV Block (Type II)", 5, "Heart rate 20-40 bpm. The patient is conscious, but unstable.", arr, Diagnosis.TrdAVblock));
+        DxList.Add(Diagnosis.TrdAVblock, new DiagnosisItem("Third Degree AV Block", 5, "Heart rate 20-40 bpm. The patient is conscious, but unstable.", arr, Diagnosis.TrdAVblock));
         // Pacing, Dopa, Epi
         arr.Add(new string[] { "pacing", "dopaInf", "epiInf" });
         DxList.Add(Diagnosis.SecAVBlockAtr, new DiagnosisItem("Second Degree AV Block (Type II)", 5, "Heart rate 20-40 bpm. The patient is conscious, but unstable.", arr, Diagnosis.SecAVBlockAtr));
-        DxList.Add(Diagnosis.TrdAVblockAtr, new DiagnosisItem("Second Degree AV Block (Type II)", 5, "Heart rate 20-40 bpm. The patient is conscious, but unstable.", arr, Diagnosis.TrdAVblockAtr));
+        DxList.Add(Diagnosis.TrdAVblockAtr, new DiagnosisItem("Third Degree AV Block", 5, "Heart rate 20-40 bpm. The patient is conscious, but unstable.", arr, Diagnosis.TrdAVblockAtr));
 
         arr.Clear();
         // Unknown NSR

@@ -118,6 +118,9 @@ public class Level01 : MonoBehaviour
         yield return new WaitUntil(() => Patient.instance.IsIVOpened);
 
         yield return new WaitForSeconds(5);
+        // Copies started on later cycles wait too; only the first to get here explains.
+        if (excreteExplaind)
+            yield break;
         DialogueSystem.instance.AddNewDialogue(arCtrl.dialogs.drawOutExplain, NPCRole.Airway);
         // Set before the command is shown so later cycle starts do not begin a second copy of this
         // coroutine.
@@ -150,7 +153,7 @@ public class Level01 : MonoBehaviour
         }
 
         // From cycle 2 on, this runs on every cycle start until excreteExplaind is set. Copies
-        // started in that gap can overlap while they wait for the IV.
+        // started in that gap wait for the IV together, and only the first one explains.
         if (arCtrl.CycleCount >= 2 && !excreteExplaind)
         {
             StartCoroutine(Tutorial03());

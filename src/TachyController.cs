@@ -405,9 +405,8 @@ public class TachyController : MonoBehaviour
     private void VTsPostInf()
     {
         UICommands.instance.ShowPanel();
-        // Raises DiseaseDamage, which only DiseaseAttack uses; the Disease2Attack tick running in
-        // this branch keeps DiseaseDamage2.
-        DiseaseDamage += 3f;
+        // Raises DiseaseDamage2, the damage of the Disease2Attack tick running in this branch.
+        DiseaseDamage2 += 3f;
         DialogueSystem.instance.AddNewDialogue(dialogs.tachyWorse
         , NPCRole.Leader);
         // Vagal is removed once the patient is unstable.

@@ -89,6 +89,7 @@ public class DayTests
         Give("O2can");
         Iv();
         State(GameStates.BradyUnstable);
+        Assert.Equal(BradyController.instance.ContinueToNextAlg ? "Third Degree AV Block" : "Second Degree AV Block (Type II)", CurrentLevelController.currentDx.fullName);
         Wrong(wrong, reply);
         Give("Atropine");
         Until(() => BradyController.instance.AtropineCount == 1);
@@ -206,7 +207,9 @@ public class DayTests
         Fresh("Level06");
         Wrong("Vagal", "It didn't help at all.");
         UnstableBradycardia();
+        Assert.Equal("Third Degree AV Block", CurrentLevelController.currentDx.fullName);
         UntilShown("TextContent: Mr. Pineapple! Mr. Pineapple! Do you hear me?");
+        Assert.Equal("Third Degree AV Block", CurrentLevelController.currentDx.fullName);
         State(GameStates.ArrestCycle);
         Assert.Equal("Asystole", CurrentLevelController.currentDx.fullName);
         Cpr();
