@@ -67,8 +67,6 @@ public class BetaBlocker : BaseCommand
 
   public override void StandardTachyCommand()
   {
-    // This captured state is unused; the coroutine captures its own before the wait.
-    GameStates tmp = CurrentLevelController.CurrentGameState;
     ToastSystem.instance.AddNewToast("Beta Blocker, standard dose");
     EffectController.instance.PlayEffect("BetaBlocker");
     AudioManager.instance.Play(AudioType.Magic1);

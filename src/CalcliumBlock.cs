@@ -66,8 +66,6 @@ public class CalcliumBlock : BaseCommand
 
   public override void StandardTachyCommand()
   {
-    // Unused here; EffectTachy captures the state itself.
-    GameStates tmp = CurrentLevelController.CurrentGameState;
     ToastSystem.instance.AddNewToast("Calcium Channel Blocker, standard dose");
     EffectController.instance.PlayEffect("CalcliumBlock");
     AudioManager.instance.Play(AudioType.Magic1);
