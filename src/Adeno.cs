@@ -57,11 +57,11 @@ public class Adeno : BaseCommand
   {
     // State is captured before the wait so the branch reflects the rhythm at the time of the
     // press, even if it changes during the effect.
-    GameStates tmp = CurrentLevelController.CurrentGameState;
+    GameStates state = CurrentLevelController.CurrentGameState;
     yield return new WaitForSecondsRealtime(EffectController.instance.EffectLength + 1f);
     Patient.instance.ChangeHealth(-brCtrl.AVBlockDamage, "Adenosine");
     Patient.instance.DecreaseStar(-1);
-    if (tmp == GameStates.BradyStable)
+    if (state == GameStates.BradyStable)
       DialogueSystem.instance.AddNewDialogue(brCtrl.dialogs.waitForEKG, NPCRole.Med);
     else
       DialogueSystem.instance.AddNewDialogue(brCtrl.dialogs.betaBlockBrady, NPCRole.Med);
@@ -73,7 +73,7 @@ public class Adeno : BaseCommand
 
   public override void StandardTachyCommand()
   {
-    GameStates tmp = CurrentLevelController.CurrentGameState;
+    GameStates state = CurrentLevelController.CurrentGameState;
     // Toast dose follows the count: first press shows 6 mg, any later press 12 mg.
     if (taCtrl.AdenoCount < 1)
       ToastSystem.instance.AddNewToast("Adenosine 6 mg IV");
@@ -83,7 +83,7 @@ public class Adeno : BaseCommand
     AudioManager.instance.Play(AudioType.Magic1);
     // Star is granted up front on press, before the vagal check in the coroutine; a missing vagal
     // manoeuvre then takes a star back with DecreaseStar.
-    if (tmp == GameStates.TachyNarrow && taCtrl.AdenoCount < 2) { Patient.instance.ChangeStar(1); }
+    if (state == GameStates.TachyNarrow && taCtrl.AdenoCount < 2) { Patient.instance.ChangeStar(1); }
     StartCoroutine(EffectTachy());
   }
 
@@ -91,10 +91,10 @@ public class Adeno : BaseCommand
   {
     // Captured before the wait, so a rhythm change during the animation does not alter which
     // branch runs.
-    GameStates tmp = CurrentLevelController.CurrentGameState;
+    GameStates state = CurrentLevelController.CurrentGameState;
     yield return new WaitForSecondsRealtime(EffectController.instance.EffectLength + 1f);
     //Patient is CORRECTLY in SVT
-    if (tmp == GameStates.TachyNarrow && taCtrl.AdenoCount < 2)
+    if (state == GameStates.TachyNarrow && taCtrl.AdenoCount < 2)
     {
       //If vagals was done
       if (taCtrl.VagalCount > 0)
@@ -115,7 +115,7 @@ public class Adeno : BaseCommand
       }
     }
     //Patient is CORRECTLY in SVT and Adeno was done >= 2
-    else if (tmp == GameStates.TachyNarrow && taCtrl.AdenoCount >= 2)
+    else if (state == GameStates.TachyNarrow && taCtrl.AdenoCount >= 2)
     {
       Patient.instance.ChangeHealth(-taCtrl.AdenoOvDose, "Adenosine");
       DialogueSystem.instance.AddNewDialogue(taCtrl.dialogs.adenoOverDose, NPCRole.Med);
@@ -123,7 +123,7 @@ public class Adeno : BaseCommand
       UICommandsEventHandler.instance.Excrete("Adeno");
     }
     //Patient is NOT in SVT
-    else if (tmp == GameStates.TachyUnstable || tmp == GameStates.TachhyWide)
+    else if (state == GameStates.TachyUnstable || state == GameStates.TachhyWide)
     {
       // AdenoCount rises here too, so a wide or unstable dose counts toward the two-dose overdose
       // limit.

@@ -48,14 +48,14 @@ public class Amio : BaseCommand
 
   public override void StandardArrestCommand()
   {
-    GameStates tmp = CurrentLevelController.CurrentGameState;
+    GameStates state = CurrentLevelController.CurrentGameState;
     if (arCtrl.AmioCount < 1)
       ToastSystem.instance.AddNewToast("Amiodarone 300 mg IV");
     else
       ToastSystem.instance.AddNewToast("Amiodarone 150 mg IV");
     EffectController.instance.PlayEffect("Amio");
     AudioManager.instance.Play(AudioType.Magic1);
-    if (tmp == GameStates.ArrestCycle && !gotStar && arCtrl.IsShockable && conditionForFirstCycle() && arCtrl.EpiCount > 0 && arCtrl.ShockCount > 0 && arCtrl.AmioCount < expectedCount)
+    if (state == GameStates.ArrestCycle && !gotStar && arCtrl.IsShockable && conditionForFirstCycle() && arCtrl.EpiCount > 0 && arCtrl.ShockCount > 0 && arCtrl.AmioCount < expectedCount)
     {
       Patient.instance.ChangeStar(1);
       gotStar = true;
@@ -150,11 +150,11 @@ public class Amio : BaseCommand
 
   IEnumerator EffectBrady()
   {
-    GameStates tmp = CurrentLevelController.CurrentGameState;
+    GameStates state = CurrentLevelController.CurrentGameState;
     yield return new WaitForSecondsRealtime(EffectController.instance.EffectLength + 1f);
     Patient.instance.ChangeHealth(-brCtrl.AmioDamage, "Amiodarone");
     Patient.instance.DecreaseStar(-1);
-    if (tmp == GameStates.BradyStable)
+    if (state == GameStates.BradyStable)
       DialogueSystem.instance.AddNewDialogue(brCtrl.dialogs.waitForEKG, NPCRole.Med);
     else
       DialogueSystem.instance.AddNewDialogue(brCtrl.dialogs.wrongMedBrady, NPCRole.Med);

@@ -94,11 +94,11 @@ public class AmioInf : BaseCommand
 
   IEnumerator EffectBrady()
   {
-    GameStates tmp = CurrentLevelController.CurrentGameState;
+    GameStates state = CurrentLevelController.CurrentGameState;
     yield return new WaitForSecondsRealtime(EffectController.instance.EffectLength + 1f);
     isStarting = false;
     brCtrl.ToggleInfusion("AmioInfEffect");
-    if (tmp == GameStates.BradyStable)
+    if (state == GameStates.BradyStable)
       DialogueSystem.instance.AddNewDialogue(brCtrl.dialogs.waitForEKG, NPCRole.Med);
     else
       DialogueSystem.instance.AddNewDialogue(brCtrl.dialogs.wrongMedBrady, NPCRole.Med);
@@ -112,7 +112,7 @@ public class AmioInf : BaseCommand
 
   public override void StandardTachyCommand()
   {
-    GameStates tmp = CurrentLevelController.CurrentGameState;
+    GameStates state = CurrentLevelController.CurrentGameState;
     //First use of AmioInf
     if (!pt.IsOnAmioInf)
     {
@@ -124,7 +124,7 @@ public class AmioInf : BaseCommand
       AudioManager.instance.Play(AudioType.Magic1);
       // Star only for wide-complex tachycardia, checked at press time, and only once until
       // ResetStar clears it.
-      if (tmp == GameStates.TachhyWide && !gotStar)
+      if (state == GameStates.TachhyWide && !gotStar)
       {
         Patient.instance.ChangeStar(1);
         gotStar = true;
@@ -146,17 +146,17 @@ public class AmioInf : BaseCommand
 
   IEnumerator EffectTachy()
   {
-    GameStates tmp = CurrentLevelController.CurrentGameState;
+    GameStates state = CurrentLevelController.CurrentGameState;
     yield return new WaitForSecondsRealtime(EffectController.instance.EffectLength + 1f);
     isStarting = false;
     //Correct amio inf action
-    if (tmp == GameStates.TachhyWide)
+    if (state == GameStates.TachhyWide)
     {
       taCtrl.ToggleInfusion("AmioInfEffect");
       LogController.instance.AddLog("AmioInf");
     }
     //Incorrect amio inf
-    else if (tmp == GameStates.TachyNarrow)
+    else if (state == GameStates.TachyNarrow)
     {
       // Narrow-complex tachycardia starts a damaging infusion effect instead of the therapeutic
       // one.

@@ -54,9 +54,9 @@ public class Atropine : BaseCommand
 
   IEnumerator EffectBrady()
   {
-    GameStates tmp = CurrentLevelController.CurrentGameState;
+    GameStates state = CurrentLevelController.CurrentGameState;
     yield return new WaitForSecondsRealtime(EffectController.instance.EffectLength + 1f);
-    if (tmp == GameStates.BradyStable)
+    if (state == GameStates.BradyStable)
     {
       // Stable bradycardia: no health change, wait for the EKG, and the dose is not counted.
       Patient.instance.ChangeHealth(0f, "Atropine");

@@ -52,11 +52,11 @@ public class BetaBlocker : BaseCommand
 
   IEnumerator EffectBrady()
   {
-    GameStates tmp = CurrentLevelController.CurrentGameState;
+    GameStates state = CurrentLevelController.CurrentGameState;
     yield return new WaitForSecondsRealtime(EffectController.instance.EffectLength + 1f);
     Patient.instance.ChangeHealth(-brCtrl.AVBlockDamage, "Beta-Blocker");
     Patient.instance.DecreaseStar(-1);
-    if (tmp == GameStates.BradyStable)
+    if (state == GameStates.BradyStable)
       DialogueSystem.instance.AddNewDialogue(brCtrl.dialogs.waitForEKG, NPCRole.Med);
     else
       DialogueSystem.instance.AddNewDialogue(brCtrl.dialogs.betaBlockBrady, NPCRole.Med);
@@ -75,9 +75,9 @@ public class BetaBlocker : BaseCommand
 
   IEnumerator EffectTachy()
   {
-    GameStates tmp = CurrentLevelController.CurrentGameState;
+    GameStates state = CurrentLevelController.CurrentGameState;
     yield return new WaitForSecondsRealtime(EffectController.instance.EffectLength + 1f);
-    if (tmp == GameStates.TachyNarrow)
+    if (state == GameStates.TachyNarrow)
     {
       // Narrow complex adds AVBlockPower without negation, while other states subtract
       // AVBlockDamage; the star is lost either way.

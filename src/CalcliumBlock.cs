@@ -51,11 +51,11 @@ public class CalcliumBlock : BaseCommand
 
   IEnumerator EffectBrady()
   {
-    GameStates tmp = CurrentLevelController.CurrentGameState;
+    GameStates state = CurrentLevelController.CurrentGameState;
     yield return new WaitForSecondsRealtime(EffectController.instance.EffectLength + 1f);
     Patient.instance.ChangeHealth(-brCtrl.AVBlockDamage, "Ca. Channel Blocker");
     Patient.instance.DecreaseStar(-1);
-    if (tmp == GameStates.BradyStable)
+    if (state == GameStates.BradyStable)
       DialogueSystem.instance.AddNewDialogue(brCtrl.dialogs.waitForEKG, NPCRole.Med);
     else
       DialogueSystem.instance.AddNewDialogue(brCtrl.dialogs.betaBlockBrady, NPCRole.Med);
@@ -74,9 +74,9 @@ public class CalcliumBlock : BaseCommand
 
   IEnumerator EffectTachy()
   {
-    GameStates tmp = CurrentLevelController.CurrentGameState;
+    GameStates state = CurrentLevelController.CurrentGameState;
     yield return new WaitForSecondsRealtime(EffectController.instance.EffectLength + 1f);
-    if (tmp == GameStates.TachyNarrow)
+    if (state == GameStates.TachyNarrow)
     {
       // Positive AVBlockPower on narrow complex, negated AVBlockDamage on any other tachy state;
       // both cost a star.

@@ -90,10 +90,10 @@ public class CardioVerse : BaseCommand
 	{
 		// The state is captured before the delay. The state after the effect can differ from the
 		// one the player acted in, and the outcome should be judged against the player's state.
-		GameStates tmp = CurrentLevelController.CurrentGameState;
+		GameStates state = CurrentLevelController.CurrentGameState;
 		yield return new WaitForSecondsRealtime(EffectController.instance.EffectLength + 1f);
 
-		if (tmp != GameStates.TachyUnstable)
+		if (state != GameStates.TachyUnstable)
 		{
 			Patient.instance.ChangeHealth(-1 * taCtrl.CardioverseDamage, "Synch. Cardiovert");
 			Patient.instance.DecreaseStar(-1);
@@ -103,7 +103,7 @@ public class CardioVerse : BaseCommand
 			AudioManager.instance.Play(AudioType.Error);
 			UICommandsEventHandler.instance.Excrete("CardioVerse");
 		}
-		else if (tmp == GameStates.TachyUnstable)
+		else if (state == GameStates.TachyUnstable)
 		{
 			yield return new WaitForSeconds(1.0f);
 			Patient.instance.ChangeHealth(taCtrl.CardioversePower, "Synch. Cardiovert");

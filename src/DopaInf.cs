@@ -101,7 +101,7 @@ public class DopaInf : BaseCommand
 	{
 		// The state is captured before the delay, so the stable/unstable check uses the state the
 		// player acted in.
-		GameStates tmp = CurrentLevelController.CurrentGameState;
+		GameStates state = CurrentLevelController.CurrentGameState;
 		yield return new WaitForSecondsRealtime(EffectController.instance.EffectLength + 1f);
 		isStarting = false;
 
@@ -118,7 +118,7 @@ public class DopaInf : BaseCommand
 
 		yield return new WaitForSecondsRealtime(1f);
 
-		if (tmp == GameStates.BradyStable)
+		if (state == GameStates.BradyStable)
 		{
 			// Dopamine infusion in stable brady is wrong, turn it off again
 			DialogueSystem.instance.AddNewDialogue(brCtrl.dialogs.waitForEKG, NPCRole.Med);

@@ -101,12 +101,12 @@ public class Epi : BaseCommand
 
 	IEnumerator EffectBrady()
 	{
-		GameStates tmp = CurrentLevelController.CurrentGameState;
+		GameStates state = CurrentLevelController.CurrentGameState;
 		yield return new WaitForSecondsRealtime(EffectController.instance.EffectLength + 1f);
 
 		Patient.instance.ChangeHealth(-1 * brCtrl.EpiDamage, "Epinephrine");
 		Patient.instance.DecreaseStar(-1);
-		if(tmp == GameStates.BradyStable)
+		if(state == GameStates.BradyStable)
         {
 			DialogueSystem.instance.AddNewDialogue(brCtrl.dialogs.waitForEKG, NPCRole.Med);
 		}

@@ -99,7 +99,7 @@ public class EpiInf : BaseCommand
 	{
 		// The state is captured before the delay, so scoring reflects the state at the moment of
 		// the press.
-		GameStates tmp = CurrentLevelController.CurrentGameState;
+		GameStates state = CurrentLevelController.CurrentGameState;
 		yield return new WaitForSecondsRealtime(EffectController.instance.EffectLength + 1f);
 		isStarting = false;
 
@@ -115,7 +115,7 @@ public class EpiInf : BaseCommand
 		pt.SetIVPoleInScene();
 		yield return new WaitForSecondsRealtime(1f);
 
-		if (tmp == GameStates.BradyStable)
+		if (state == GameStates.BradyStable)
 		{
 			// Epinephrine infusion in stable brady is wrong, turn it off again
 			DialogueSystem.instance.AddNewDialogue(brCtrl.dialogs.waitForEKG, NPCRole.Med);
