@@ -10,7 +10,7 @@ public class Adeno : BaseCommand
 
   private void Start()
   {
-    UICommandsEventHandler.OnAdeno += new UICommandsEventHandler.CommandEventHandler(RunEvaluation);
+    UICommandsEventHandler.OnAdeno += RunEvaluation;
   }
 
   /// <summary>
@@ -18,7 +18,7 @@ public class Adeno : BaseCommand
   /// </summary>
   private void OnDestroy()
   {
-    UICommandsEventHandler.OnAdeno -= new UICommandsEventHandler.CommandEventHandler(RunEvaluation);
+    UICommandsEventHandler.OnAdeno -= RunEvaluation;
   }
 
   public override void StandardArrestCommand()

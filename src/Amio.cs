@@ -14,9 +14,9 @@ public class Amio : BaseCommand
 
   private void Start()
   {
-    UICommandsEventHandler.OnAmio += new UICommandsEventHandler.CommandEventHandler(RunEvaluation);
+    UICommandsEventHandler.OnAmio += RunEvaluation;
     // The star flag is cleared on each arrest cycle, so one star can be earned per cycle.
-    CurrentLevelEventHandler.OnEnterArrestCycle += new CurrentLevelEventHandler.GoalEventHandler(ResetStar);
+    CurrentLevelEventHandler.OnEnterArrestCycle += ResetStar;
     // Read once at Start, so the level number must be set before this component starts.
     expectedCount = GetExpectedCount();
   }
@@ -26,8 +26,8 @@ public class Amio : BaseCommand
   /// </summary>
   private void OnDestroy()
   {
-    UICommandsEventHandler.OnAmio -= new UICommandsEventHandler.CommandEventHandler(RunEvaluation);
-    CurrentLevelEventHandler.OnEnterArrestCycle -= new CurrentLevelEventHandler.GoalEventHandler(ResetStar);
+    UICommandsEventHandler.OnAmio -= RunEvaluation;
+    CurrentLevelEventHandler.OnEnterArrestCycle -= ResetStar;
   }
 
   int GetExpectedCount()

@@ -14,7 +14,7 @@ public class AmioInf : BaseCommand
 
   private void Start()
   {
-    UICommandsEventHandler.OnAmioInf += new UICommandsEventHandler.CommandEventHandler(RunEvaluation);
+    UICommandsEventHandler.OnAmioInf += RunEvaluation;
   }
 
   /// <summary>
@@ -22,7 +22,7 @@ public class AmioInf : BaseCommand
   /// </summary>
   private void OnDestroy()
   {
-    UICommandsEventHandler.OnAmioInf -= new UICommandsEventHandler.CommandEventHandler(RunEvaluation);
+    UICommandsEventHandler.OnAmioInf -= RunEvaluation;
   }
 
   public override void StandardArrestCommand()

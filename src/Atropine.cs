@@ -6,7 +6,7 @@ public class Atropine : BaseCommand
 
   private void Start()
   {
-    UICommandsEventHandler.OnAtropine += new UICommandsEventHandler.CommandEventHandler(RunEvaluation);
+    UICommandsEventHandler.OnAtropine += RunEvaluation;
   }
 
   /// <summary>
@@ -14,7 +14,7 @@ public class Atropine : BaseCommand
   /// </summary>
   private void OnDestroy()
   {
-    UICommandsEventHandler.OnAtropine -= new UICommandsEventHandler.CommandEventHandler(RunEvaluation);
+    UICommandsEventHandler.OnAtropine -= RunEvaluation;
   }
 
   public override void StandardArrestCommand()

@@ -9,7 +9,7 @@ public class BetaBlocker : BaseCommand
 
   private void Start()
   {
-    UICommandsEventHandler.OnBetaBlocker += new UICommandsEventHandler.CommandEventHandler(RunEvaluation);
+    UICommandsEventHandler.OnBetaBlocker += RunEvaluation;
   }
 
   /// <summary>
@@ -17,7 +17,7 @@ public class BetaBlocker : BaseCommand
   /// </summary>
   private void OnDestroy()
   {
-    UICommandsEventHandler.OnBetaBlocker -= new UICommandsEventHandler.CommandEventHandler(RunEvaluation);
+    UICommandsEventHandler.OnBetaBlocker -= RunEvaluation;
   }
 
   public override void StandardArrestCommand()

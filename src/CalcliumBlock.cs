@@ -10,7 +10,7 @@ public class CalcliumBlock : BaseCommand
 
   private void Start()
   {
-    UICommandsEventHandler.OnCalcliumBlock += new UICommandsEventHandler.CommandEventHandler(RunEvaluation);
+    UICommandsEventHandler.OnCalcliumBlock += RunEvaluation;
   }
 
   /// <summary>
@@ -18,7 +18,7 @@ public class CalcliumBlock : BaseCommand
   /// </summary>
   private void OnDestroy()
   {
-    UICommandsEventHandler.OnCalcliumBlock -= new UICommandsEventHandler.CommandEventHandler(RunEvaluation);
+    UICommandsEventHandler.OnCalcliumBlock -= RunEvaluation;
   }
 
   public override void StandardArrestCommand()
