@@ -23,7 +23,7 @@ public class CurrentLevelController : MonoBehaviour {
   /// Ratio of steps done to steps required, 0..1; e.g. 3 of 5 gives 0.6. Relies on totalProgress
   /// being set nonzero by Init first.
   /// </summary>
-  public float LevelProgress { get { return (float)currentProgress / (float)totalProgress; } }
+  public float LevelProgress { get { return (float)currentProgress / totalProgress; } }
 
   private void Awake() {
     // Keeps the first instance; a duplicate destroys its own GameObject.
