@@ -50,8 +50,7 @@ public class CharacterMoveEventHandler : MonoBehaviour
     /// </summary>
     public static event CharacterMove OnAllMovingStop;
     /// <summary>
-    /// Raised when a compressor/helper swap ends. This happens as soon as either of the pair stops,
-    /// not both.
+    /// Raised when a compressor/helper swap ends, once both of the pair have stopped.
     /// </summary>
     public static event CharacterMove OnSwitchMovingCPRStop;
     public static event CharacterMove OnSwitchMovingAirwayStop;
