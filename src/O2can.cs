@@ -8,6 +8,14 @@ public class O2can : BaseCommand
         UICommandsEventHandler.OnO2can += RunEvaluation;
     }
 
+    /// <summary>
+    /// Static events outlive the scene, so the handlers leave with this component.
+    /// </summary>
+    void OnDestroy()
+    {
+        UICommandsEventHandler.OnO2can -= RunEvaluation;
+    }
+
     public override void StandardArrestCommand()
     {
         ToastSystem.instance.AddNewToast("Oxygen Cannula");
